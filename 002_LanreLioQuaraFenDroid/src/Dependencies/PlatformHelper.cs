@@ -6,6 +6,7 @@ using Android.Content;
 using Android.App;
 using Android.Preferences;
 using Android.Net;
+using Application = Android.App.Application;
 
 [assembly: Dependency(typeof(PlatformHelper))]
 namespace LanreLio.QuaraFen.Droid.Dependencies

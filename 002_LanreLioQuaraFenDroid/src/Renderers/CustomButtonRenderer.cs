@@ -1,5 +1,5 @@
 using Android.Content;
-using LanreLio.QuaraFen.Control;
+using LanreLio.QuaraFen.Controls;
 using LanreLio.QuaraFen.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -8,6 +8,7 @@ using LanreLio.QuaraFen.Droid.Renderers;
 using LanreLio.QuaraFen.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using WebView = Xamarin.Forms.WebView;
 
 [assembly: ExportRenderer(typeof(CustomWebView), typeof(CustomWebViewRenderer))]
 namespace LanreLio.QuaraFen.Droid.Renderers
@@ -81,6 +82,14 @@ namespace LanreLio.QuaraFen.Droid.Renderers
         public ValueCallback(TaskCompletionSource<string> tcs)
         {
             this.tcs = tcs;
+        }
+
+        /// <summary>
+        /// Completes the task with the value's text, the JSON of the script's result.
+        /// </summary>
+        public void OnReceiveValue(Java.Lang.Object value)
+        {
+            tcs.TrySetResult(value?.ToString());
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace LanreLio.QuaraFen.DependencyInterfaces
+{
+	public interface IAppVersionService
+	{
+		string AppVersion { get; }
+	}
+}
