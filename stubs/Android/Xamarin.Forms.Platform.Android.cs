@@ -137,10 +137,11 @@ namespace Xamarin.Forms.Platform.Android
 		}
 
 		/// <summary>
-		/// Creates the registered renderer of every element in the page, also of those added later, then sends Appearing.
+		/// Creates the registered renderer of every element in the page, also of those added later, then sends Appearing; the page may show alerts and sheets from then on.
 		/// </summary>
 		void Show(Page page)
 		{
+			page.IsPlatformEnabled = true;
 			page.DescendantAdded += (s, e) => CreateRenderer(e.Element);
 			foreach (var element in page.Descendants())
 			{

@@ -74,9 +74,9 @@ namespace LanreLio.QuaraFen.Droid.Dependencies
                     {
                         var bytes = e.Result;
                         string path = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-                        // The name comes from the short local date and time with colons swapped
-                        // for dots, so two saves in the same minute write to the same file.
-                        string filename = DateTime.Now.ToString("g").Replace(":", ".") + ".jpg";
+                        // The name comes from the short local date and time with colons and slashes
+                        // swapped for dots, so two saves in the same minute write to the same file.
+                        string filename = DateTime.Now.ToString("g").Replace(":", ".").Replace("/", ".") + ".jpg";
                         File.WriteAllBytes(System.IO.Path.Combine(path, filename), bytes);
                         tcs.TrySetResult(true);
                     }
