@@ -141,7 +141,8 @@ namespace LanreLio.QuaraFen.Tests
 
 			var progressBar = page.FindByName<IndeterminateProgressBar>("progressBar");
 			await Phone.OnMain(() => progressBar.IsRunning = true);
-			await Phone.Until(() => progressBar.IsVisible);
+			await Task.Delay(500);
+			Assert.True(await Phone.OnMain(() => progressBar.IsVisible));
 			await Phone.OnMain(() => progressBar.IsRunning = false);
 			await Phone.Until(() => !progressBar.IsVisible);
 		}

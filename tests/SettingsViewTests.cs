@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
@@ -76,6 +78,9 @@ namespace LanreLio.QuaraFen.Tests
 			var portal = App.Current.MainPage;
 			string choice = null;
 			MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, sheet) => sheet.SetResult(choice ?? sheet.Cancel));
+			var hubLog = new StringWriter();
+			var stdout = Console.Out;
+			Console.SetOut(hubLog);
 			try
 			{
 				var languageRow = (View)view.FindByName<Label>("languageName").Parent;
@@ -87,13 +92,15 @@ namespace LanreLio.QuaraFen.Tests
 				await Phone.OnMain(() => Phone.Tap(languageRow));
 				Assert.Equal("fr", Settings.Current.Language);
 				Assert.IsType<AutoLoginPage>(App.Current.MainPage);
+				await Phone.Until(() => App.Current.MainPage is PortalPage);
 			}
 			finally
 			{
 				MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+				Console.SetOut(stdout);
 			}
+			Assert.Contains("hub: unregistered " + Settings.Current.DeviceToken, hubLog.ToString());
 
-			await Phone.Until(() => App.Current.MainPage is PortalPage);
 			var tabs = ((PortalPage)App.Current.MainPage).Children;
 			var webView = (CustomWebView)tabs[0].Content();
 			await Phone.Until(async () => await webView.EvalAsync("document.documentElement.lang") == "\"fr\"");

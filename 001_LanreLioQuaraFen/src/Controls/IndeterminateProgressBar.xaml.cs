@@ -73,7 +73,8 @@ namespace LanreLio.QuaraFen.Controls
 			Device.BeginInvokeOnMainThread(
 				async () =>
 				{
-					CancelAnimation();
+					// Stops a previous loop at once; CancelAnimation would run later and stop this one.
+					_animationCancellationTokenSource?.Cancel();
 					var cancellationToken = _animationCancellationTokenSource = new System.Threading.CancellationTokenSource();
 					var token = cancellationToken.Token;
 
