@@ -1,7 +1,6 @@
 // Stand-in of Android.OS: Bundle, Build.VERSION, Environment, and the device's main thread and data folder.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,9 +9,9 @@ namespace Android.OS
 {
 	public class Bundle
 	{
-		readonly Dictionary<string, string> _values = new Dictionary<string, string>();
-
-		public void PutString(string key, string value) => _values[key] = value;
+		public void PutString(string key, string value)
+		{
+		}
 	}
 
 	public enum BuildVersionCodes
