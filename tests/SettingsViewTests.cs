@@ -52,6 +52,7 @@ namespace LanreLio.QuaraFen.Tests
 
 			await Phone.OnMain(() => Phone.Tap((View)soundSwitch.Parent));
 			Assert.Equal("android.settings.APP_NOTIFICATION_SETTINGS", Context.StartedActivities.Single().Action);
+			Assert.Equal("com.lanrelio.quarafen", Context.StartedActivities.Single().Extras["android.provider.extra.APP_PACKAGE"]);
 			Assert.True(Settings.Current.PushSoundEnabled);
 
 			Build.VERSION.SdkInt = (BuildVersionCodes)25;

@@ -65,9 +65,17 @@ namespace Android.Content
 			return this;
 		}
 
+		public Dictionary<string, string> Extras { get; } = new Dictionary<string, string>();
+
+		public Intent PutExtra(string name, string value)
+		{
+			Extras[name] = value;
+			return this;
+		}
+
 		public Intent PutExtras(Bundle extras) => this;
 
-		public override string ToString() => $"{Action} {Data} {Flags}";
+		public override string ToString() => $"{Action} {Data} {Flags} {string.Join(" ", Extras)}";
 	}
 
 	public interface ISharedPreferences

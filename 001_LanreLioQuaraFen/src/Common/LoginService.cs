@@ -38,6 +38,7 @@ namespace LanreLio.QuaraFen.Common
 			var coockieCheckState = await GetLoginState(webView);
 			if (coockieCheckState.Item1) 
 			{
+				webView.Navigated -= WebView_Navigated;
 				return coockieCheckState;
 			}
 

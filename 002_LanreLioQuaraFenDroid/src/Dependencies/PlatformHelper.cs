@@ -46,6 +46,8 @@ namespace LanreLio.QuaraFen.Droid.Dependencies
                     // Started from the application context, which has no task of its own, so
                     // NewTask is needed.
                     intent.AddFlags(ActivityFlags.NewTask);
+                    // The screen reads the package from this extra and closes at once without it.
+                    intent.PutExtra("android.provider.extra.APP_PACKAGE", Application.Context.ApplicationContext.PackageName);
                     Uri uri = Uri.FromParts("package", Application.Context.ApplicationContext.PackageName, null);
                     intent.SetData(uri);
                     Application.Context.StartActivity(intent);
