@@ -61,7 +61,7 @@ namespace LanreLio.QuaraFen.Controls
 		private void CancelAnimation()
 		{
 			Device.BeginInvokeOnMainThread(
-				async () => 
+				() => 
 				{ 
 					_animationCancellationTokenSource?.Cancel();
 					IsVisible = false;
@@ -75,8 +75,8 @@ namespace LanreLio.QuaraFen.Controls
 				{
 					// Stops a previous loop at once; CancelAnimation would run later and stop this one.
 					_animationCancellationTokenSource?.Cancel();
-					var cancellationToken = _animationCancellationTokenSource = new System.Threading.CancellationTokenSource();
-					var token = cancellationToken.Token;
+					_animationCancellationTokenSource = new CancellationTokenSource();
+					var token = _animationCancellationTokenSource.Token;
 
 					IsVisible = true;
 
