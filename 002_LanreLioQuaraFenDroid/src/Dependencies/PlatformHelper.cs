@@ -28,7 +28,7 @@ namespace LanreLio.QuaraFen.Droid.Dependencies
         public void CloseApp()
         {
 #pragma warning disable CS0618 // Type or member is obsolete
-            (MainActivity.CurrentActivity as Activity).FinishAndRemoveTask();
+            MainActivity.CurrentActivity.FinishAndRemoveTask();
 #pragma warning restore CS0618 // Type or member is obsolete
         }
 

@@ -21,7 +21,7 @@ namespace LanreLio.QuaraFen.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            ((Android.Views.View)this.Control)?.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            Control?.SetBackgroundColor(Android.Graphics.Color.Transparent);
         }
     }
 }
