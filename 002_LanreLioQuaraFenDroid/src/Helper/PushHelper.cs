@@ -62,18 +62,16 @@ namespace LanreLio.QuaraFen.Droid.Helper
             await Task.Run(async () =>
             {
                 var token = await GetDeviceToken();
+                var id = await GetUserId(Settings.Current.Username, Settings.Current.Password);
+                // The user id serves as the registration tag; an empty id or "0" skips
+                // registering.
+                if (!string.IsNullOrEmpty(id) && id != "0" && !string.IsNullOrEmpty(token))
                 {
-                    var id = await GetUserId(Settings.Current.Username, Settings.Current.Password);
-                    // The user id serves as the registration tag; an empty id or "0" skips
-                    // registering.
-                    if (!string.IsNullOrEmpty(id) && id != "0" && !string.IsNullOrEmpty(token))
+                    try
                     {
-                        try
-                        {
-                            NotificationHub.Register(token, id);
-                        }
-                        catch { }
+                        NotificationHub.Register(token, id);
                     }
+                    catch { }
                 }
             });
         }
@@ -112,7 +110,7 @@ namespace LanreLio.QuaraFen.Droid.Helper
         /// </summary>
         public static void CreateNotificationChannel(Context context)
         {
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 var soundUri = FirebaseNotificationService.GetPushSoundUri();
 
@@ -201,7 +199,7 @@ namespace LanreLio.QuaraFen.Droid.Helper
 
             // From API 26 the channel decides the sound, so PushSoundEnabled has effect only on
             // older versions.
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 notificationBuilder = new Notification.Builder(this, ChannelId)
                     .SetAutoCancel(true)
