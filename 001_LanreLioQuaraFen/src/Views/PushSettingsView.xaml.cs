@@ -201,38 +201,38 @@ namespace LanreLio.QuaraFen.Views
                 options);
 
             // which button was pressed
-            string temp = null;
-            // Cancel, or a tap outside the sheet, gives a result that matches no option, so temp
+            string language = null;
+            // Cancel, or a tap outside the sheet, gives a result that matches no option, so language
             // stays null and nothing changes.
             var result = await messageDialog;
 
             if (result == options[0])
             {
-                temp = "de";
+                language = "de";
             }
             else if (result == options[1])
             {
-                temp = "en";
+                language = "en";
             }
             else if (result == options[2])
             {
-                temp = "fr";
+                language = "fr";
             }
             else if (result == options[3])
             {
-                temp = "es";
+                language = "es";
             }
             else if (result == options[4])
             {
-                temp = "it";
+                language = "it";
             }
 
             // apply the language when it has changed
-            if (temp != null && temp != Settings.Current.Language)
+            if (language != null && language != Settings.Current.Language)
             {
                 // Cookies are cleared and push is unregistered, then a new AutoLoginPage rebuilds
                 // the whole UI in the new language.
-                TranslationService.Current.UpdateLanguage(temp);
+                TranslationService.Current.UpdateLanguage(language);
 
                 // Clear cache, to also change language on website
                 webview.ClearCoockies();
