@@ -34,12 +34,12 @@ namespace LanreLio.QuaraFen.Common
 
 			await _loginNavigationTaskSource.Task;
 
-			// Check if logged in from coockie
-			var coockieCheckState = await GetLoginState(webView);
-			if (coockieCheckState.Item1) 
+			// Check if logged in from cookie
+			var cookieCheckState = await GetLoginState(webView);
+			if (cookieCheckState.Item1) 
 			{
 				webView.Navigated -= WebView_Navigated;
-				return coockieCheckState;
+				return cookieCheckState;
 			}
 
 			_loginNavigationTaskSource = new TaskCompletionSource<bool>();

@@ -19,7 +19,7 @@ namespace LanreLio.QuaraFen.Controls
 			return await tComplete.Task;
 		}
 
-		public void ClearCoockies() 
+		public void ClearCookies() 
 		{
 			ClearCookiesRequested?.Invoke();
 		}

@@ -235,7 +235,7 @@ namespace LanreLio.QuaraFen.Views
                 TranslationService.Current.UpdateLanguage(language);
 
                 // Clear cache, to also change language on website
-                webview.ClearCoockies();
+                webview.ClearCookies();
 
                 // push changed, therfore unregister push
                 DependencyService.Get<PushHelperBase>().UnregisterPush();
@@ -253,7 +253,7 @@ namespace LanreLio.QuaraFen.Views
         private void Logout_Clicked(object sender, EventArgs e)
         {
             // clear cache
-            webview.ClearCoockies();
+            webview.ClearCookies();
 
             // set autologin false
             Settings.Current.Autologin = false;
